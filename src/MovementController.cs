@@ -28,6 +28,9 @@ public class MovementController : MonoBehaviour {
 
 	void FixedUpdate()
 	{
+		// The yaw that TouchLook turns the player to.
+		XRot = transform.localEulerAngles.y;
+
 		// Pitch is clamped to straight up or down. Yaw is wrapped one turn per step into [-180,
 		// 180), so 190 becomes -170.
 		if(YRot < -90.0f) YRot = -90.0f;

@@ -295,5 +295,10 @@ public class PlayerController : MonoBehaviour
 
     public void Save()
     {
+        weaponManager.Save();
+        crafting.Save();
+
+        // WeaponManager and Crafting load what was saved at the next start once this is set.
+        PlayerPrefs.SetInt("GameStarted", 1);
     }
 }
