@@ -56,6 +56,8 @@ namespace UnityEngine
             Object.toDestroy.Clear();
             Input.touches = new Touch[0];
             Input.keysUp.Clear();
+            Array.Clear(Input.mouseButtons);
+            Input.axes.Clear();
         }
 
         internal static List<GameObject> Active() { return GameObject.scene.Where(g => g.activeInHierarchy).ToList(); }
@@ -73,7 +75,7 @@ namespace UnityEngine
         public static int width = 1280, height = 720;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public struct Touch
     {
