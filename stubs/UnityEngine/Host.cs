@@ -48,11 +48,8 @@ namespace UnityEngine
             Time.time += seconds;
             foreach (MonoBehaviour b in Scripts())
                 b.RunInvokes();
-            foreach (Object o in Object.toDestroy.ToList())
-            {
-                if (o is GameObject)
-                    ((GameObject)o).Remove();
-            }
+            foreach (GameObject g in Object.toDestroy.OfType<GameObject>())
+                g.Remove();
             Object.toDestroy.Clear();
             Input.touches = new Touch[0];
             Input.keysUp.Clear();
