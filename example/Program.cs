@@ -131,16 +131,20 @@ public static class Program
             ? hit.transform.gameObject.name + " at " + hit.distance.ToString("0.0") : "nothing";
         Inventory inventory = player.GetComponent<Inventory>();
         Transform tile = GameObject.Find("Terrain Tile").transform;
-        Vector3 p = player.transform.position;
-        Console.WriteLine("at {0:0.0},{1:0.0},{2:0.0} yaw {3:0} pitch {4:0} | aim {5} | weapon {6} | health {7:0}% energy {8:0}% | bag {9} | message \"{10}\" | dead {11} window {12} grey {13} | buildings {14}",
-            p.x, p.y, p.z, Signed(player.transform.localEulerAngles.y), Signed(camera.localEulerAngles.x), aim,
+        Console.WriteLine("at {0} yaw {1:0} pitch {2:0} | aim {3} | weapon {4} | health {5:0}% energy {6:0}% | bag {7} | message \"{8}\" | dead {9} window {10} grey {11} | buildings {12}",
+            At(player.transform.position), Signed(player.transform.localEulerAngles.y), Signed(camera.localEulerAngles.x), aim,
             player.GetComponent<WeaponManager>().SelectedWeapon,
             GameObject.Find("Health Bar").GetComponent<UISlider>().sliderValue * 100, GameObject.Find("Energy Bar").GetComponent<UISlider>().sliderValue * 100,
             string.Join(" ", Enum.GetValues<Item>().Select(i => i + " " + inventory.GetNumItemsOfType(i))),
             GameObject.Find("HUD Message").GetComponent<HUDMessage>().Text.Replace("\n", " "),
             player.GetComponent<PlayerController>().Dead, GameObject.Find("UI Root").GetComponent<UIManager>().WindowOpen(),
             camera.GetComponent<GrayscaleEffect>().enabled,
-            tile.childCount == 0 ? "none" : string.Join(" ", Enumerable.Range(0, tile.childCount).Select(i => tile.GetChild(i).gameObject.name)));
+            tile.childCount == 0 ? "none" : string.Join(" ", Enumerable.Range(0, tile.childCount).Select(i => tile.GetChild(i).gameObject.name + " at " + At(tile.GetChild(i).position))));
+    }
+
+    static string At(Vector3 p)
+    {
+        return string.Format(CultureInfo.InvariantCulture, "{0:0.0},{1:0.0},{2:0.0}", p.x, p.y, p.z);
     }
 
     static float Signed(float degrees)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 public struct BuildingInfo
@@ -131,7 +132,8 @@ public class Crafting : MonoBehaviour
     void CraftAtTile(Transform tile, Craftable itemToCraft, Vector3 pos, Quaternion rotation, bool save)
     {
         GameObject wall = Resources.Load("Buildings/" + GetPrefabName(itemToCraft)) as GameObject;
-        pos = new Vector3(pos.x, pos.y + 10f, pos.z);
+        // A reload passes the stored position, which already holds the 10-unit lift.
+        pos = new Vector3(pos.x, pos.y + (save ? 10f : 0f), pos.z);
         GameObject clone = Instantiate(wall, pos, rotation) as GameObject;
         // Parenting to the tile moves the building with the tile and destroys it along with the
         // tile.
@@ -196,10 +198,10 @@ public class Crafting : MonoBehaviour
                 foreach (BuildingInfo info in pair.Value)
                 {
                     WriteToFile(fs, ((int)info.Craftable) + "|");
-                    // Floats are written with current-culture formatting and read back with
-                    // float.Parse in the same culture, so the two must agree.
-                    WriteToFile(fs, info.Loc.x + "," + info.Loc.y + "," + info.Loc.z + "|");
-                    WriteToFile(fs, info.Rotation.x + "," + info.Rotation.y + "," + info.Rotation.z + "," + info.Rotation.w);
+                    // Floats are written and read back in the invariant culture, so a decimal
+                    // comma can't split them.
+                    WriteToFile(fs, string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}|", info.Loc.x, info.Loc.y, info.Loc.z));
+                    WriteToFile(fs, string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", info.Rotation.x, info.Rotation.y, info.Rotation.z, info.Rotation.w));
                     WriteToFile(fs, "$");
                 }
 
@@ -248,9 +250,10 @@ public class Crafting : MonoBehaviour
 					{
 						Craftable craftable = (Craftable)(int.Parse(bPieces[0]));
 						string[] l = bPieces[1].Split(',');
-						Vector3 buildingLoc = new Vector3(float.Parse(l[0]), float.Parse(l[1]), float.Parse(l[2]));
+						Vector3 buildingLoc = new Vector3(float.Parse(l[0], CultureInfo.InvariantCulture), float.Parse(l[1], CultureInfo.InvariantCulture), float.Parse(l[2], CultureInfo.InvariantCulture));
 						string[] r = bPieces[2].Split(',');
-						Quaternion rotation = new Quaternion(float.Parse(r[0]), float.Parse(r[1]), float.Parse(r[2]), float.Parse(r[3]));
+						Quaternion rotation = new Quaternion(float.Parse(r[0], CultureInfo.InvariantCulture), float.Parse(r[1], CultureInfo.InvariantCulture),
+							float.Parse(r[2], CultureInfo.InvariantCulture), float.Parse(r[3], CultureInfo.InvariantCulture));
 						
 						BuildingInfo info = new BuildingInfo(craftable, buildingLoc, rotation);
 						

@@ -92,28 +92,26 @@ public class TouchLook : MonoBehaviour
                         if (axes == RotationAxes.MouseX)
                         {
                             rotX = Mathf.Clamp(rotX, -1.0f, 1.0f);
-                            rotationX += rotX * sensitivityX;
-                            // The target is followed only while it is within 90° of the current
-                            // rotation. The lerp factor at 60 fps with smoothing 1.6 is about
-                            // 0.104 per frame.
-                            if (Quaternion.Angle(Quaternion.Euler(0, rotationX, 0), transform.localRotation) < 90f)
-                            {
-                                transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(0, rotationX, 0), Time.deltaTime * 10 / smoothing);
-                                // Returning here applies at most one drag per frame.
-                                return;
-                            }
+                            // The target moves on only while it stays within 90° of the current
+                            // rotation, so a fast swipe can't run it out of reach. The lerp factor
+                            // at 60 fps with smoothing 1.6 is about 0.104 per frame.
+                            if (Quaternion.Angle(Quaternion.Euler(0, rotationX + rotX * sensitivityX, 0), transform.localRotation) < 90f)
+                                rotationX += rotX * sensitivityX;
+                            transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(0, rotationX, 0), Time.deltaTime * 10 / smoothing);
+                            // Returning here applies at most one drag per frame.
+                            return;
                         }
                         else
                         {
                             rotY = Mathf.Clamp(rotY, -1.0f, 1.0f);
                             // The value is negated because a positive x Euler angle tilts the view
-                            // down.
-                            rotationY += rotY * sensitivityY * -1;
-                            if (Quaternion.Angle(Quaternion.Euler(rotationY, 0, 0), transform.localRotation) < 90f)
-                            {
-                                transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(rotationY, 0, 0), Time.deltaTime * 10 / smoothing);
-                                return;
-                            }
+                            // down. The pitch stays within minimumY..maximumY and, as above, moves
+                            // on only within 90° of the current rotation.
+                            float targetY = Mathf.Clamp(rotationY + rotY * sensitivityY * -1, minimumY, maximumY);
+                            if (Quaternion.Angle(Quaternion.Euler(targetY, 0, 0), transform.localRotation) < 90f)
+                                rotationY = targetY;
+                            transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(rotationY, 0, 0), Time.deltaTime * 10 / smoothing);
+                            return;
                         }
                     }
                 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using Xunit;
@@ -36,10 +37,10 @@ public class JobTests
         return GameObject.Find(name).GetComponent<T>();
     }
 
-    static void Drag(float x, float dx, float dy)
+    static void Drag(float x, float dx, float dy, float seconds = 0.16f)
     {
         Input.touches = new[] { new Touch { position = new Vector2(x, 300), deltaPosition = new Vector2(dx, dy), phase = TouchPhase.Moved } };
-        Host.Frame(0.16f);
+        Host.Frame(seconds);
     }
 
     // Waits out the weapon's cooldown, then presses the attack button facing the given yaw.
@@ -99,6 +100,17 @@ public class JobTests
         player.gameObject.SendMessage("ResetSensitivity");
         Drag(900, 5, 0);
         Assert.Equal(33.75f, player.transform.localEulerAngles.y, 0.01f);
+
+        // A fast swipe at 60 fps: the view keeps turning with it, and the pitch stops at 60° up.
+        for (int i = 0; i < 20; i++)
+        {
+            float yaw = player.transform.localEulerAngles.y;
+            Drag(900, 30, 30, 1 / 60f);
+            Assert.True(player.transform.localEulerAngles.y > yaw);
+        }
+        Drag(900, 1, 30);
+        Assert.Equal(300.0f, camera.localEulerAngles.x, 0.01f);
+        Assert.Equal(0.0f, camera.localEulerAngles.y, 0.01f);
     }
 
     [Fact]
@@ -247,9 +259,12 @@ public class JobTests
     [Fact]
     public void SaveAndLoadAtTheNextStart()
     {
+        // A culture with a decimal comma, as on many devices.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         weapons.AddWeapon(Weapon.Axe);
         weapons.AddWeapon(Weapon.PickAxe);
         CraftFire();
+        Vector3 fire = GameObject.Find("Terrain Tile").transform.GetChild(0).position;
         player.Save();
 
         Start();
@@ -258,5 +273,7 @@ public class JobTests
         Transform tile = GameObject.Find("Terrain Tile").transform;
         Assert.Equal(1, tile.childCount);
         Assert.Equal("Fire", tile.GetChild(0).gameObject.name);
+        Assert.Equal(0.0f, Vector3.Distance(fire, tile.GetChild(0).position), 3);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 }
