@@ -95,8 +95,9 @@ public class TouchLook : MonoBehaviour
                             // The target moves on only while it stays within 90° of the current
                             // rotation, so a fast swipe can't run it out of reach. The lerp factor
                             // at 60 fps with smoothing 1.6 is about 0.104 per frame.
-                            if (Quaternion.Angle(Quaternion.Euler(0, rotationX + rotX * sensitivityX, 0), transform.localRotation) < 90f)
-                                rotationX += rotX * sensitivityX;
+                            float targetX = rotationX + rotX * sensitivityX;
+                            if (Quaternion.Angle(Quaternion.Euler(0, targetX, 0), transform.localRotation) < 90f)
+                                rotationX = targetX;
                             transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(0, rotationX, 0), Time.deltaTime * 10 / smoothing);
                             // Returning here applies at most one drag per frame.
                             return;
