@@ -39,13 +39,13 @@ public class MovementController : MonoBehaviour {
 		if (XRot < -180.0f) XRot += 360.0f;
 		if (XRot >= 180.0f) XRot -= 360.0f;
 
-		Vector3 motionVertical = new Vector3(0.0f, 0.0f, 0.0f);
-		Vector3 motionHorizontal = new Vector3(0.0f, 0.0f, 0.0f);
+		Vector3 localMotion = new Vector3(0.0f, 0.0f, 0.0f);
+		Vector3 worldMotion = new Vector3(0.0f, 0.0f, 0.0f);
 
 		if(!Flying)
 		{
 			// Underwater gravity is 5% of normal, so the default 15 becomes 0.75.
-			motionVertical.y -= Underwater ? Gravity * 0.05f : Gravity;
+			localMotion.y -= Underwater ? Gravity * 0.05f : Gravity;
 		}
 		
 		float speedToUse = Underwater ? MoveSpeed * 0.5f : MoveSpeed;
@@ -62,45 +62,45 @@ public class MovementController : MonoBehaviour {
 			{
 				JumpAmount -= 0.5f;
 				// This assigns rather than adds, so the jump replaces gravity while it lasts.
-				motionVertical.y = Underwater ? JumpAmount * 0.25f : JumpAmount;
+				localMotion.y = Underwater ? JumpAmount * 0.25f : JumpAmount;
 			}
 		}
 
 		if(MOVING_FORWARDS)
-			motionVertical.z = speedToUse;
+			localMotion.z = speedToUse;
 		else if (MOVING_BACKWARDS)
-			motionVertical.z = -speedToUse;
+			localMotion.z = -speedToUse;
 
 		if(MOVING_LEFT)
-			motionVertical.x = -speedToUse;
+			localMotion.x = -speedToUse;
 		else if(MOVING_RIGHT)
-			motionVertical.x = speedToUse;
+			localMotion.x = speedToUse;
 
 		if(Flying || Underwater)
 		{
 			if(MOVING_UP)
-				motionVertical.y += speedToUse;
+				localMotion.y += speedToUse;
 
 			if(MOVING_DOWN)
-				motionVertical.y -= speedToUse;
+				localMotion.y -= speedToUse;
 		}
 		
 		RaycastHit hit;
 
 		// Downward motion is cancelled whenever Terrain lies within 10 units below.
-		if(motionVertical.y < 0.0f && Physics.Raycast(transform.position, -Vector3.up, out hit, 10.0f))
+		if(localMotion.y < 0.0f && Physics.Raycast(transform.position, -Vector3.up, out hit, 10.0f))
 		{
 			if(hit.transform.gameObject.tag == "Terrain")
-				motionVertical.y = 0.0f;
+				localMotion.y = 0.0f;
 		}
 
-		if(motionVertical.sqrMagnitude > 0.0f)
+		if(localMotion.sqrMagnitude > 0.0f)
 		{
 			// Only yaw is applied, so looking up or down never tilts the movement direction.
-			motionHorizontal = Quaternion.Euler(new Vector3(0.0f, XRot, 0.0f)) * motionVertical;
+			worldMotion = Quaternion.Euler(new Vector3(0.0f, XRot, 0.0f)) * localMotion;
 		}
 
-		rigidbody.velocity = new Vector3(motionHorizontal.x, motionHorizontal.y, motionHorizontal.z);
+		rigidbody.velocity = worldMotion;
 	}
 	
 	public void Jump()
