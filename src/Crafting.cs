@@ -131,10 +131,10 @@ public class Crafting : MonoBehaviour
 
     void CraftAtTile(Transform tile, Craftable itemToCraft, Vector3 pos, Quaternion rotation, bool save)
     {
-        GameObject wall = Resources.Load("Buildings/" + GetPrefabName(itemToCraft)) as GameObject;
+        GameObject prefab = Resources.Load("Buildings/" + GetPrefabName(itemToCraft)) as GameObject;
         // A reload passes the stored position, which already holds the 10-unit lift.
         pos = new Vector3(pos.x, pos.y + (save ? 10f : 0f), pos.z);
-        GameObject clone = Instantiate(wall, pos, rotation) as GameObject;
+        GameObject clone = Instantiate(prefab, pos, rotation) as GameObject;
         // Parenting to the tile moves the building with the tile and destroys it along with the
         // tile.
         clone.transform.parent = tile;
